@@ -8,18 +8,6 @@ using Auxiliary;
 namespace GodWhoIsHated
 {
     /// <summary>
-    /// Values are distinct bits, so types can be combined as flags.
-    /// </summary>
-    public enum AgentType
-    {
-        None = 0,
-        Bolt=1,
-        Bomb=2,
-        Truck=4,
-        Tower=8
-    }
-
-    /// <summary>
     /// Any object on the battlefield; which fields are used depends on Type.
     /// </summary>
     public class Agent

@@ -76,7 +76,7 @@ namespace GodWhoIsHated
         /// <param name="gameTime">Parametr času.</param>
         protected override void Update(GameTime gameTime)
         {
-            if (Root.WasKeyPressed(Keys.Enter, ModifierKey.LeftAlt))
+            if (Root.WasKeyPressed(Keys.Enter, ModifierKey.Alt))
                 graphics.ToggleFullScreen();
 
             Root.Update(gameTime);
@@ -508,6 +508,7 @@ namespace GodWhoIsHated
             MediaPlayer.Stop();
             MediaPlayer.IsRepeating = true;
             MediaPlayer.Play(song);
+            currentPlayingThisMusic = song;
         }
     }
 }
