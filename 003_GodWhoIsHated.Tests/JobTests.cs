@@ -254,7 +254,11 @@ namespace GodWhoIsHated.Tests
             Assert.Equal(15, m.Level.Agents.Count(a => a.Type == AgentType.Meteor));
 
             m.Level.Agents.RemoveAll(a => a.Type == AgentType.Meteor);
+            m.NextRandomTruckGenerationAt = DateTime.MaxValue;
+            Agent ground = Truck(m, 0, 0.0001f);
+            Truck(m, 0, 0.0001f).Flying = true;
             Press(Keys.R);
+            Assert.True(ground.Flying);
             for (int i = 0; i < 40 && m.Level.Agents.Contains(far); i++)
                 Frame();
             Assert.DoesNotContain(far, m.Level.Agents);

@@ -371,6 +371,7 @@ namespace GodWhoIsHated
 					{
 						this.Level.Agents.Remove(agent);
 						this.Level.TowerPower += this.Level.TruckStrength;
+						continue;
 					}
 
 					// While any Night agent exists, every ground truck is killed as this loop
@@ -391,11 +392,11 @@ namespace GodWhoIsHated
 					agent.Position += (agent.Speed * elapsedSeconds * this.Width);
 
 					// A tornado lifts at most one truck or wreck per frame because the loop breaks
-					// after the first hit. Plain explosions are ignored.
+					// after the first hit. Plain explosions and what already flies are ignored.
 					for (var j = this.Level.Agents.Count - 1; j >= 0; j--)
 					{
 						var truck = this.Level.Agents[j];
-						if (truck.Type == AgentType.Truck || (truck.Type == AgentType.Explosion && truck.ExplosionTexture != null))
+						if (!truck.Flying && (truck.Type == AgentType.Truck || (truck.Type == AgentType.Explosion && truck.ExplosionTexture != null)))
 						{
 							if (Rectangle.Intersect(
 								new Rectangle((int)agent.Position.X, (int)agent.Position.Y, agent.Width, agent.Height),

@@ -20,7 +20,7 @@ namespace GodWhoIsHated
             GodWhoIsHatedGame gw = (GodWhoIsHatedGame)g;
             try
             {
-                using (FileStream fs = new FileStream("CERTIFICATE.png", FileMode.OpenOrCreate, FileAccess.Write))
+                using (FileStream fs = new FileStream("CERTIFICATE.png", FileMode.Create, FileAccess.Write))
                 {
                     gw.imgTotalVictory.SaveAsPng(fs,
                         gw.imgTotalVictory.Width,
