@@ -68,7 +68,7 @@ namespace GodWhoIsHated
             }
             if (DoorsActive)
             {
-                GodGamePhase toDoorSwitchToWheureDoorEnd;
+                GodGamePhase nextPhase;
                 if (DoorsOpening)
                 {
                     // At 4 units per second a full open or close takes a quarter of a second, e.g.
@@ -90,16 +90,16 @@ namespace GodWhoIsHated
                         // The mouse is shown again by default; only the IN_GAME case hides it.
                         game.IsMouseVisible = true;
                         ScheduledForElimination = true;
-                        toDoorSwitchToWheureDoorEnd = null;
+                        nextPhase = null;
                         // A GamePhaseID with no case here leaves the target null, and the
                         // WaitThenActivateDoorsOpen call below then throws.
                         switch (AfterDoorsGoWhere)
                         {
-                            case GamePhaseID.IG_SETTINGS: toDoorSwitchToWheureDoorEnd = new SettingsGamePhase(); break;
-                            case GamePhaseID.MAIN_MENU: toDoorSwitchToWheureDoorEnd = new MenuGamePhase(); break;
-                            case GamePhaseID.CAMPAIGN_MENU: toDoorSwitchToWheureDoorEnd = new CampaignMenuPhase(); break;
+                            case GamePhaseID.IG_SETTINGS: nextPhase = new SettingsGamePhase(); break;
+                            case GamePhaseID.MAIN_MENU: nextPhase = new MenuGamePhase(); break;
+                            case GamePhaseID.CAMPAIGN_MENU: nextPhase = new CampaignMenuPhase(); break;
                             case GamePhaseID.LOAD_GODS_SKETCHBOOK_PAGE: LoadSaveProfilePhase tolsph = new LoadSaveProfilePhase();
-                                tolsph.IsLoadPhase = true; tolsph.IsSavePhase = false; toDoorSwitchToWheureDoorEnd = tolsph; break;
+                                tolsph.IsLoadPhase = true; tolsph.IsSavePhase = false; nextPhase = tolsph; break;
                             case GamePhaseID.SAVE_GODS_SKETCHBOOK_PAGE: LoadSaveProfilePhase tosvph = new LoadSaveProfilePhase();
                                 tosvph.IsLoadPhase = false; tosvph.IsSavePhase = true;
                                 // -1 means no active profile, so the save phase keeps its own
@@ -108,28 +108,28 @@ namespace GodWhoIsHated
                                 {
                                     tosvph.ChosenProfile = game.ActiveProfileID;
                                 }
-                                toDoorSwitchToWheureDoorEnd = tosvph; break;
-                            case GamePhaseID.INTRO_STORY: toDoorSwitchToWheureDoorEnd = new IntroStoryPhase(); break;
-                            case GamePhaseID.GODS_STORE: toDoorSwitchToWheureDoorEnd = new GodStorePhase(); break;
-                            case GamePhaseID.IN_GAME: toDoorSwitchToWheureDoorEnd = new InGamePhase();
+                                nextPhase = tosvph; break;
+                            case GamePhaseID.INTRO_STORY: nextPhase = new IntroStoryPhase(); break;
+                            case GamePhaseID.GODS_STORE: nextPhase = new GodStorePhase(); break;
+                            case GamePhaseID.IN_GAME: nextPhase = new InGamePhase();
                                 game.IsMouseVisible = false; 
                                 break;
                             // Outro reuses the story phase; IsOutro must be set before Initialize,
                             // which picks the outro texture from it.
                             case GamePhaseID.OUTRO_STORY: 
-                                toDoorSwitchToWheureDoorEnd = new IntroStoryPhase();
-                                ((IntroStoryPhase)toDoorSwitchToWheureDoorEnd).IsOutro = true;
-                                ((IntroStoryPhase)toDoorSwitchToWheureDoorEnd).Initialize(game);
+                                nextPhase = new IntroStoryPhase();
+                                ((IntroStoryPhase)nextPhase).IsOutro = true;
+                                ((IntroStoryPhase)nextPhase).Initialize(game);
                                 break;
-                            case GamePhaseID.DEFEAT_SCREEN: toDoorSwitchToWheureDoorEnd = new DefeatScreenPhase(); break;
-                            case GamePhaseID.VICTORY_CERTIFICATE: toDoorSwitchToWheureDoorEnd = new VictoryCertificatePhase(); break;
+                            case GamePhaseID.DEFEAT_SCREEN: nextPhase = new DefeatScreenPhase(); break;
+                            case GamePhaseID.VICTORY_CERTIFICATE: nextPhase = new VictoryCertificatePhase(); break;
                         }
-                        Root.CurrentPhase = toDoorSwitchToWheureDoorEnd;
+                        Root.CurrentPhase = nextPhase;
                         // The new phase starts with its doors shut and opens after 0.3 s, so the
                         // switch is hidden behind closed doors.
-                        toDoorSwitchToWheureDoorEnd.WaitThenActivateDoorsOpen(0.3f);
-                        toDoorSwitchToWheureDoorEnd.InTransition = true;
-                        toDoorSwitchToWheureDoorEnd.DoorsActive = true;
+                        nextPhase.WaitThenActivateDoorsOpen(0.3f);
+                        nextPhase.InTransition = true;
+                        nextPhase.DoorsActive = true;
                     }
                 }
                 // Left door slides from fully left of the screen (x = -W/2 at 0) to x = 0 at 1.

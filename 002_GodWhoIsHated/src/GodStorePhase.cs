@@ -96,26 +96,26 @@ namespace GodWhoIsHated
                 // Every power uses the same column; only the row offset changes, 80 pixels per
                 // power.
                 int px = 80;
-                Rectangle bg_locker = new Rectangle(px, py, 80, 80);
+                Rectangle iconrec = new Rectangle(px, py, 80, 80);
                 
                 // Affordable icons light up under the mouse and are dimmed otherwise; unaffordable
                 // ones are greyed and cannot be bought.
                 if (God.Player.Gold >= item.Value.Cost)
                 {
-                    if (God.IsMouseOver(bg_locker))
+                    if (God.IsMouseOver(iconrec))
                     {
                         MouseOverPower = item.Value.ID;
-                        sb.Draw(item.Value.Icon, bg_locker, Color.White);
+                        sb.Draw(item.Value.Icon, iconrec, Color.White);
                     }
                     else
                     {
-                        sb.Draw(item.Value.Icon, bg_locker, Color.White);
-                        Primitives.FillRectangle(bg_locker, Color.FromNonPremultiplied(0, 0, 0, 50));
+                        sb.Draw(item.Value.Icon, iconrec, Color.White);
+                        Primitives.FillRectangle(iconrec, Color.FromNonPremultiplied(0, 0, 0, 50));
                     }
                 }
                 else
                 {
-                    sb.Draw(item.Value.Icon, bg_locker, Color.FromNonPremultiplied(80, 80, 80, 255));
+                    sb.Draw(item.Value.Icon, iconrec, Color.FromNonPremultiplied(80, 80, 80, 255));
                 }
 
                 // The owned amount is centred in a box starting at x 0, to the left of the icon.

@@ -161,7 +161,7 @@ namespace GodWhoIsHated
 					agent.EndsOn = DateTime.Now.AddSeconds(1);
 					this.Level.Agents.Add(agent);
 
-					var list = new List<Vector2>();
+					var targets = new List<Vector2>();
 
 					game.PlaySound(game.sndThunder, false);
 
@@ -176,13 +176,13 @@ namespace GodWhoIsHated
 							{
 								KillTruck(game, truck);
 
-								list.Add(new Vector2(truck.Position.X + truck.Width / 2,
+								targets.Add(new Vector2(truck.Position.X + truck.Width / 2,
 									truck.Position.Y + truck.Height / 2));
 							}
 						}
 					}
 
-					GenerateBoltParts(agent, list);
+					GenerateBoltParts(agent, targets);
 				}
 
 				if (Root.Keyboard_NewState.IsKeyDown(Keys.T) && game.Player.Powers[PowerID.Night].CoolsDownWhen < DateTime.Now && game.Player.Powers[PowerID.Night].Amount > 0)
@@ -296,7 +296,7 @@ namespace GodWhoIsHated
 
 			this.Level.SecondsRemaining -= elapsedSeconds;
 			// This fraction is 0 at the start of the level and reaches 1 when the countdown ends.
-			var FractionOfTimePassed = 1f - game.CurrentLevel.SecondsRemaining / game.CurrentLevel.TimeLimit;
+			var fractionOfTimePassed = 1f - game.CurrentLevel.SecondsRemaining / game.CurrentLevel.TimeLimit;
 
 			if (this.TowerFireMode == 3)
 			{
@@ -512,15 +512,15 @@ namespace GodWhoIsHated
 			// The tower fires when its power reaches the god's HP, and also at the 30% and 60%
 			// marks. FireNumber records which of the timed shots has been used.
 			if ( this.Level.TowerPower >= this.Level.GodHP 
-			|| (FractionOfTimePassed >= 0.3f && this.Level.FireNumber < 1)
-			|| (FractionOfTimePassed >= 0.6f && this.Level.FireNumber < 2))
+			|| (fractionOfTimePassed >= 0.3f && this.Level.FireNumber < 1)
+			|| (fractionOfTimePassed >= 0.6f && this.Level.FireNumber < 2))
 			{
 				// A new shot is only armed while the tower is idle.
 				if (this.TowerFireMode == -1)
 				{
 					// FireNumber advances even if the tower has almost no power and does not fire.
 					this.Level.FireNumber = 1;
-					if (FractionOfTimePassed >= 0.6f) this.Level.FireNumber = 2;
+					if (fractionOfTimePassed >= 0.6f) this.Level.FireNumber = 2;
 
 					if (this.Level.TowerPower >= this.Level.GodHP || this.Level.TowerPower > 0.01f)
 					{
@@ -549,9 +549,9 @@ namespace GodWhoIsHated
 				var f = rgen.NextDouble();
 				if (f < (this.Level.TruckNumberGenerationRate / 10f))
 				{
-					var leftOrRight = rgen.Next(0, 2) == 0;
+					var fromLeft = rgen.Next(0, 2) == 0;
 
-					if (leftOrRight)
+					if (fromLeft)
 						this.Level.Agents.Add(
 							new Agent(AgentType.Truck,
 								new Vector2(-this.TRUCKWIDTH, Root.ScreenHeight - 200 - this.TRUCKHEIGHT),
@@ -881,17 +881,17 @@ namespace GodWhoIsHated
 				var id = entry.Key;
 				var power = entry.Value;
 				// "Q" is the label for any power not listed below.
-				var x = "Q";
+				var key = "Q";
 				if (id == PowerID.LightningBolt)
-					x = "Q";
+					key = "Q";
 				if (id == PowerID.RayOfLight)
-					x = "W";
+					key = "W";
 				if (id == PowerID.MeteorStorm)
-					x = "E";
+					key = "E";
 				if (id == PowerID.Tornado)
-					x = "R";
+					key = "R";
 				if (id == PowerID.Night)
-					x = "T";
+					key = "T";
 
 				// An icon is dimmed while the power is empty or still cooling down.
 				if (power.Amount > 0 && power.CoolsDownWhen < DateTime.Now)
@@ -903,7 +903,7 @@ namespace GodWhoIsHated
 					sb.Draw(power.Icon, new Rectangle(xx, lowerbarrec.Y + 10, 70, 70), Color.White);
 					Primitives.FillRectangle(new Rectangle(xx, lowerbarrec.Y + 10, 70, 70), Color.FromNonPremultiplied(0, 0, 0, 150));
 				}
-				Primitives.DrawMultiLineText("[" + x + "] " + power.Amount, new Rectangle(xx, lowerbarrec.Y + 80, 70, 70), Color.Black, Library.FontTahomaNormal);
+				Primitives.DrawMultiLineText("[" + key + "] " + power.Amount, new Rectangle(xx, lowerbarrec.Y + 80, 70, 70), Color.Black, Library.FontTahomaNormal);
 
 				xx += 70;
 			}

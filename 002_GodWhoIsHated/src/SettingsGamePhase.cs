@@ -52,10 +52,10 @@ namespace GodWhoIsHated
                             {
                                 // The path assumes the game's folder under ApplicationData already
                                 // exists; if it does not, the save fails silently.
-                                string locker = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
+                                string path = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
                                 // OpenOrCreate does not truncate, so a shorter new record can
                                 // leave old bytes at the end of the file.
-                                using (FileStream fs = new FileStream(locker + @"\God, who is hated 2\Settings.dat", FileMode.OpenOrCreate, FileAccess.Write))
+                                using (FileStream fs = new FileStream(path + @"\God, who is hated 2\Settings.dat", FileMode.OpenOrCreate, FileAccess.Write))
                                 {
                                     BinaryFormatter bf = new BinaryFormatter();
                                     SettingsStruct ss = new SettingsStruct(Root.ScreenWidth, Root.ScreenHeight, Root.IsFullscreen, true);
@@ -75,8 +75,8 @@ namespace GodWhoIsHated
 
                             try
                             {
-                                string locker = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-                                using (FileStream fs = new FileStream(locker + @"\God, who is hated 2\Settings.dat", FileMode.OpenOrCreate, FileAccess.Write))
+                                string path = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
+                                using (FileStream fs = new FileStream(path + @"\God, who is hated 2\Settings.dat", FileMode.OpenOrCreate, FileAccess.Write))
                                 {
                                     BinaryFormatter bf = new BinaryFormatter();
                                     // Saves the requested size rather than reading Root back, so

@@ -48,8 +48,8 @@ namespace GodWhoIsHated
         {
             GodWhoIsHatedGame gw = (GodWhoIsHatedGame)g;
 
-            Rectangle connRect = new Rectangle(0, 0, Root.ScreenWidth, Root.ScreenHeight);
-            sb.Draw(gw.imgTotalVictory, connRect, Color.White);
+            Rectangle vp = new Rectangle(0, 0, Root.ScreenWidth, Root.ScreenHeight);
+            sb.Draw(gw.imgTotalVictory, vp, Color.White);
 
             base.Draw(sb, gw, elapsedSeconds);
         }
