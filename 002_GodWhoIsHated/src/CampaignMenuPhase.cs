@@ -79,7 +79,7 @@ namespace GodWhoIsHated
 
             Rectangle vp = new Rectangle(0, 0, Root.ScreenWidth, Root.ScreenHeight);
 
-            sb.Draw(God.imgBackgroundParadise, vp, Color.FromNonPremultiplied(255, 255, 255, 255));
+            sb.Draw(God.imgBackgroundParadise, vp, Color.White);
 
             sb.Draw(God.imgLogo, new Rectangle(vp.Width / 2 - God.imgLogo.Width / 4, 20, God.imgLogo.Width / 2, God.imgLogo.Height / 2), Color.White);
 

@@ -77,7 +77,7 @@ namespace GodWhoIsHated
             
             Rectangle vp = new Rectangle(0, 0, Root.ScreenWidth, Root.ScreenHeight);
 
-            sb.Draw(BackgroundImage, vp, Color.FromNonPremultiplied(255, 255, 255, 255));
+            sb.Draw(BackgroundImage, vp, Color.White);
             Primitives.FillRectangle(vp, Color.FromNonPremultiplied(255, 255, 255, 200));
 
             sb.Draw(God.imgGodStoreUpperBar, new Rectangle(0, 0, vp.Width, 100), Color.White);

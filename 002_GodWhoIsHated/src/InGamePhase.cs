@@ -196,7 +196,7 @@ namespace GodWhoIsHated
 					var totalwidth = screenrec.Width;
 					var totalheight = gamerec.Height;
 					var agent = new Agent(AgentType.Night, Vector2.Zero, totalwidth, totalheight, Vector2.Zero);
-					// The bolt lives 0.01 s longer than the power's cooldown.
+					// The night lives 0.01 s longer than the power's cooldown.
 					agent.EndsOn = DateTime.Now.AddSeconds(2.01);
 					this.Level.Agents.Add(agent);
 
@@ -676,10 +676,10 @@ namespace GodWhoIsHated
 			var gamerec = new Rectangle(0, 0, screenrec.Width, screenrec.Height - 200);
 			var lowerbarrec = new Rectangle(0, gamerec.Bottom, screenrec.Width, 200);
 
-			sb.Draw(this.BackgroundImage, gamerec, Color.FromNonPremultiplied(255, 255, 255, 255));
+			sb.Draw(this.BackgroundImage, gamerec, Color.White);
 
 			// y souřadnice, ve které má bůh létat
-			var godY = (int) (lowerbarrec.Y - game.imgTowerPhase1.Height - 180);
+			var godY = lowerbarrec.Y - game.imgTowerPhase1.Height - 180;
 
 			// Draw order sets the layers: ground agents first, then the tower, then bolts and
 			// tornadoes, then the sun, then the night overlay, and then the bar.

@@ -107,7 +107,7 @@ namespace GodWhoIsHated
             GodWhoIsHatedGame game = (GodWhoIsHatedGame)g;
             Rectangle wr = new Rectangle(0, 0, Root.ScreenWidth, Root.ScreenHeight);
 
-            sb.Draw(BackgroundImage, wr, Color.FromNonPremultiplied(255, 255, 255, 255));
+            sb.Draw(BackgroundImage, wr, Color.White);
             // A mostly opaque white layer fades the level background so the story text stays
             // readable.
             Primitives.FillRectangle(wr, Color.FromNonPremultiplied(255, 255, 255, 200));

@@ -100,7 +100,7 @@ namespace GodWhoIsHated
 
             Rectangle vp = new Rectangle(0, 0, Root.ScreenWidth, Root.ScreenHeight);
 
-            sb.Draw(God.imgBackgroundParadise, vp, Color.FromNonPremultiplied(255, 255, 255, 255));
+            sb.Draw(God.imgBackgroundParadise, vp, Color.White);
 
             sb.Draw(God.imgLogo, new Rectangle(vp.Width / 2 - God.imgLogo.Width / 4, 20, God.imgLogo.Width / 2, God.imgLogo.Height / 2), Color.White);
 
@@ -111,7 +111,7 @@ namespace GodWhoIsHated
             
             // Eight fixed slots; the last, index 7, is labelled as the autosave. God.Profiles has
             // to hold at least eight entries.
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < GodWhoIsHatedGame.MAXPROFILENUMBER; i++)
             {
                 God.DrawButton(ButtonID.ChooseProfile, (i == 7 ? "Autosave - " : (i + 1) + ". ") + God.Profiles[i].ToString(), new Rectangle(50, 330 + i * 40, 400, 40), ChosenProfile == i || (ChosenProfile == -1 && God.ActiveProfileID == i), i);
             }

@@ -87,14 +87,14 @@ namespace GodWhoIsHated
 
             Rectangle vp = new Rectangle(0, 0, Root.ScreenWidth, Root.ScreenHeight);
 
-            sb.Draw(God.imgBackgroundParadise, vp, Color.FromNonPremultiplied(255, 255, 255, 255));
+            sb.Draw(God.imgBackgroundParadise, vp, Color.White);
 
             // The logo is drawn at half size, centred horizontally by offsetting a quarter of its
             // full width.
             sb.Draw(God.imgLogo, new Rectangle(vp.Width / 2 - God.imgLogo.Width / 4, 20, God.imgLogo.Width / 2, God.imgLogo.Height / 2), Color.White);
 
-            // With a game to continue, both buttons are shown and the new-game button is
-            // relabelled; both still use ButtonID.Campaign at the same spot.
+            // With a game to continue, a continue button is added above and the new-game button
+            // is relabelled; it keeps ButtonID.Campaign and its spot.
             if (God.CanContinueGame)
             {
                 God.DrawButton(ButtonID.ContinueGame, "Continue previous game", new Rectangle(vp.Width - 450, 340, 400, 70));
